@@ -123,9 +123,8 @@ namespace WPFExcelReport
                 TemplatePath = Path.Combine(PathHelper.ApplicationPath, @"Report\EVBEREL\EVBERELReport.xls");
                 
                 destfolder = SetFolder(Root, "手样订单");
-                // Month and day are not zero-padded, so 5 Jan 2024 gives "202415". Different dates
-                // can produce the same name, for example 11 Jan and 1 Nov both give "2024111".
-                string date = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
+                // Eight digits, yyyyMMdd, so that no two dates give the same name.
+                string date = System.DateTime.Now.ToString("yyyyMMdd");
     
                 string shareFileName = "手样订单" + date;
                 
