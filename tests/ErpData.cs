@@ -83,7 +83,7 @@ namespace WPFExcelReport.Tests
         public DataSet Query(IntexReptServBLClient proxy, string descr, string from, string end)
         {
             CYBENOData data = new CYBENOData();
-            data.OracleDB = (OracleConnection)Parameters()["OracleDB"];
+            data.OracleDB = new OracleConnection();
             data.proxy = proxy;
             DataTable tableUI = new DataTable("UIData");
             tableUI.Columns.Add("DESCR", typeof(string));
