@@ -10,6 +10,8 @@ namespace WPFExcelReport
 {
     public class IntexReptServBLClient
     {
+        private static readonly string schema = File.ReadAllText(
+            Path.Combine(ReflectionStudio.Core.Helpers.PathHelper.ApplicationPath, "schema.sql"));
         private readonly string dataFile;
 
         static IntexReptServBLClient()
@@ -36,8 +38,7 @@ namespace WPFExcelReport
                 connection.Open();
                 SqliteCommand command = connection.CreateCommand();
                 // Oracle's LIKE is case sensitive.
-                command.CommandText = "PRAGMA case_sensitive_like = ON;" + File.ReadAllText(
-                    Path.Combine(ReflectionStudio.Core.Helpers.PathHelper.ApplicationPath, "schema.sql"));
+                command.CommandText = "PRAGMA case_sensitive_like = ON;" + schema;
                 command.ExecuteNonQuery();
 
                 command = connection.CreateCommand();
