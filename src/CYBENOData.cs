@@ -83,7 +83,9 @@ namespace WPFExcelReport
                 // does not have to match their order in the SQL.
                 orlReadCommand.Parameters.Add("FROMDNDATE", OracleType.NVarChar).Value = FROMDNDATE;
                 orlReadCommand.Parameters.Add("ENDDNDATE", OracleType.NVarChar).Value = ENDDNDATE;
-                orlReadCommand.Parameters.Add("DESCR", OracleType.NVarChar).Value = items;
+                // The stored text holds one character for each GB2312 byte (see below), so the
+                // description is sent in that same form for LIKE to match Chinese text.
+                orlReadCommand.Parameters.Add("DESCR", OracleType.NVarChar).Value = Encoding.GetEncoding("ISO-8859-1").GetString(Encoding.GetEncoding("gb2312").GetBytes(items));
 
                 resDataSet = Connect2Proxy(orlReadCommand);
                 // If no table comes back, the result is left unrenamed and the merge below adds

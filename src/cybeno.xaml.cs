@@ -132,12 +132,12 @@ namespace WPFExcelReport
                     //取得查询条件
                     string desr = txtDESCR.Text.Trim();
 
-                    // An unset start date becomes "20000000" and an unset end date becomes
+                    // An unset start date becomes "00000000" and an unset end date becomes
                     // "99999999", so the string range in SQL covers every date. These defaults
                     // then stay in the fields for later queries.
                     if (fromdndate == "")
                     {
-                        fromdndate = "20000000";
+                        fromdndate = "00000000";
                     }
                     if (enddndate == "")
                     {

@@ -41,6 +41,10 @@ namespace WPFExcelReport.Tests
             Assert.Equal("加急,样布", first["REMARK"]);
             Assert.Equal("涤纶A100", table.Rows[1]["DESCR"]);
             Assert.Equal("", table.Rows[1]["REMARK"]);
+
+            // A description typed in Chinese matches the text as the ERP stores it.
+            table = erp.Query(erp.Proxy, "棉布", "20240101", "20240131").Tables["WASTAMM"];
+            Assert.Equal(new[] { "1" }, table.Rows.Cast<DataRow>().Select(r => r["ORDERNO"].ToString()));
         }
 
         [Fact]
