@@ -183,7 +183,7 @@ namespace WPFExcelReport
         }
 
 
-        private void txtART_KeyUp(object sender, KeyEventArgs e)
+        private void txtDESCR_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.Key != Key.Return)
                 return;
