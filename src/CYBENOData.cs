@@ -29,18 +29,18 @@ namespace WPFExcelReport
         /// GetVK02
         /// </summary>
         /// <returns></returns>
-        public DataSet GetVK02(DataRow dwABPOS)
+        public DataSet GetVK02(DataRow dwUI)
         {
             DataSet resDataSet;
             DataSet setData = new DataSet();
             string Tablename = "WASTAMM";
             // All three filters arrive as trimmed strings from the UI row. An empty DESCR still
             // matches every row, because the pattern becomes '%%'.
-            string items = dwABPOS["DESCR"].ToString().Trim();
+            string descr = dwUI["DESCR"].ToString().Trim();
             // Dates are compared as strings against VKPNEUDAT, so both bounds must use the same
             // fixed-width digit format for the range to hold.
-            string FROMDNDATE = dwABPOS["FROMDNDATE"].ToString().Trim();
-            string ENDDNDATE = dwABPOS["ENDDNDATE"].ToString().Trim();
+            string FROMDNDATE = dwUI["FROMDNDATE"].ToString().Trim();
+            string ENDDNDATE = dwUI["ENDDNDATE"].ToString().Trim();
             try
             {
                 orlReadCommand = OracleDB.CreateCommand();
@@ -85,7 +85,7 @@ namespace WPFExcelReport
                 orlReadCommand.Parameters.Add("ENDDNDATE", OracleType.NVarChar).Value = ENDDNDATE;
                 // The stored text holds one character for each GB2312 byte (see below), so the
                 // description is sent in that same form for LIKE to match Chinese text.
-                orlReadCommand.Parameters.Add("DESCR", OracleType.NVarChar).Value = Encoding.GetEncoding("ISO-8859-1").GetString(Encoding.GetEncoding("gb2312").GetBytes(items));
+                orlReadCommand.Parameters.Add("DESCR", OracleType.NVarChar).Value = Encoding.GetEncoding("ISO-8859-1").GetString(Encoding.GetEncoding("gb2312").GetBytes(descr));
 
                 resDataSet = Connect2Proxy(orlReadCommand);
                 // If no table comes back, the result is left unrenamed and the merge below adds

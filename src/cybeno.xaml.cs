@@ -130,7 +130,7 @@ namespace WPFExcelReport
                     setUI.AcceptChanges();
 
                     //取得查询条件
-                    string desr = txtDESCR.Text.Trim();
+                    string descr = txtDESCR.Text.Trim();
 
                     // An unset start date becomes "00000000" and an unset end date becomes
                     // "99999999", so the string range in SQL covers every date. These defaults
@@ -144,7 +144,7 @@ namespace WPFExcelReport
                         enddndate = "99999999";
                     }
 
-                    dwUI["DESCR"] = desr;
+                    dwUI["DESCR"] = descr;
                     dwUI["FROMDNDATE"] = fromdndate;
                     dwUI["ENDDNDATE"] = enddndate;
 
