@@ -59,42 +59,38 @@ namespace WPFExcelReport
             }
         }
         /// <summary>
-        /// rows and cols are computed but not used. The data is always written starting at row 2,
-        /// column 1, whatever xStart and yStart are.
+        /// The data is always written starting at row 2, column 1, whatever xStart and yStart are.
         /// </summary>
-        public void FillInExcelData(DataSet setSoruce, int xStart = 2, int yStart = 1)
+        public void FillInExcelData(DataSet setSource, int xStart = 2, int yStart = 1)
         {
             try
             {
-                int rows = xStart;
-                int cols = yStart;
-
                 // Copying into a fixed all-string schema sets the column order and set in the
                 // sheet. Merge with Ignore drops extra query columns such as VKPWUTERM and ARTGRP,
                 // and any listed column missing from the source stays empty.
-                DataTable dtsoruce1 = setSoruce.Tables["WASTAMM"];
-                DataTable dttemp2 = new DataTable();
-                dttemp2.Columns.Add("TYPE", typeof(string));
-                dttemp2.Columns.Add("VKPNEUDAT", typeof(string));
-                dttemp2.Columns.Add("CUNAME", typeof(string));
-                dttemp2.Columns.Add("VKPAUFKRS", typeof(string));
-                dttemp2.Columns.Add("ORDERNO", typeof(string));
-                dttemp2.Columns.Add("ITEM", typeof(string));
-                dttemp2.Columns.Add("DESCR", typeof(string));
-                dttemp2.Columns.Add("ARTNAME", typeof(string));
-                dttemp2.Columns.Add("VKPLIEFTERM", typeof(string));
-                dttemp2.Columns.Add("VKPVERZTERM1", typeof(string));
-                dttemp2.Columns.Add("VKPVERZTERM2", typeof(string));
-                dttemp2.Columns.Add("VKPVERZTERM3", typeof(string));
-                dttemp2.Columns.Add("VKPVERZTERM4", typeof(string));
-                dttemp2.Columns.Add("STAFF", typeof(string));
-                dttemp2.Columns.Add("SACHB", typeof(string));
-                dttemp2.Columns.Add("STATUS", typeof(string));
-                dttemp2.Columns.Add("VKPERL", typeof(string));
-                dttemp2.Columns.Add("REMARK", typeof(string));
-                dttemp2.Merge(dtsoruce1, false, MissingSchemaAction.Ignore);
+                DataTable dtSource = setSource.Tables["WASTAMM"];
+                DataTable dtSheet = new DataTable();
+                dtSheet.Columns.Add("TYPE", typeof(string));
+                dtSheet.Columns.Add("VKPNEUDAT", typeof(string));
+                dtSheet.Columns.Add("CUNAME", typeof(string));
+                dtSheet.Columns.Add("VKPAUFKRS", typeof(string));
+                dtSheet.Columns.Add("ORDERNO", typeof(string));
+                dtSheet.Columns.Add("ITEM", typeof(string));
+                dtSheet.Columns.Add("DESCR", typeof(string));
+                dtSheet.Columns.Add("ARTNAME", typeof(string));
+                dtSheet.Columns.Add("VKPLIEFTERM", typeof(string));
+                dtSheet.Columns.Add("VKPVERZTERM1", typeof(string));
+                dtSheet.Columns.Add("VKPVERZTERM2", typeof(string));
+                dtSheet.Columns.Add("VKPVERZTERM3", typeof(string));
+                dtSheet.Columns.Add("VKPVERZTERM4", typeof(string));
+                dtSheet.Columns.Add("STAFF", typeof(string));
+                dtSheet.Columns.Add("SACHB", typeof(string));
+                dtSheet.Columns.Add("STATUS", typeof(string));
+                dtSheet.Columns.Add("VKPERL", typeof(string));
+                dtSheet.Columns.Add("REMARK", typeof(string));
+                dtSheet.Merge(dtSource, false, MissingSchemaAction.Ignore);
 
-                exAgent.DataTableToExcel(dttemp2, 2, 1);
+                exAgent.DataTableToExcel(dtSheet, 2, 1);
             }
             catch (Exception ex)
             {
