@@ -144,24 +144,22 @@ namespace WPFExcelReport
         /// <param name="KRS"></param>
         /// <param name="year"></param>
         /// <param name="month"></param>
-        private void ServerShareFile(string KRS, string year, string month, string ordernumer, string fileType)
+        private void ServerShareFile(string KRS, string year, string month, string shareFileName, string fileType)
         {
             string oldFileName = "";
-            string orderno = ordernumer;
             try
             {
                 // The final file lives in destfolder, and an existing file of the same name is
                 // replaced.
-                filename = destfolder + "\\" + orderno + ".xls";
-                string newFileName = filename;
+                filename = destfolder + "\\" + shareFileName + ".xls";
                 // CreateFile returns "" on failure. File.Move then throws, the error is traced,
                 // and nothing is opened.
-                oldFileName = CreateFile(ordernumer);
-                if (File.Exists(newFileName))
+                oldFileName = CreateFile(shareFileName);
+                if (File.Exists(filename))
                 {
-                    File.Delete(newFileName);
+                    File.Delete(filename);
                 }
-                File.Move(oldFileName, newFileName);
+                File.Move(oldFileName, filename);
 
                 if (fileType == "OpenExcel")
                 {
@@ -189,19 +187,18 @@ namespace WPFExcelReport
         /// Opens the template, adds a sheet for this report, fills sheet 1 and saves it. It returns
         /// the saved path, or "" if something failed before FileName was read.
         /// </summary>
-        private string CreateFile(string orderno)
+        private string CreateFile(string shareFileName)
         {
             string fileName = "";
             try
             {
                 string abptype = "";
-                string shareno = orderno;
                 exAgent.Open(TemplatePath);
                 exAgent.Company = strCompany;
                 exAgent.strExcelFile = strExcelFile;
                 // FileName is read only after CreateNewSheet, which is what sets the path the
                 // workbook is saved to.
-                exAgent.CreateNewSheet(orderno + ".xls", this.Standard, shareno, abptype, "");
+                exAgent.CreateNewSheet(shareFileName + ".xls", this.Standard, shareFileName, abptype, "");
                 fileName = exAgent.FileName;
                 exAgent.SetCurrentSheet(1);
                 FillInExcelData(dsSource, 3, 1);
