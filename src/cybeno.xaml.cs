@@ -123,7 +123,6 @@ namespace WPFExcelReport
             {
                 using (LongOperation Long = new LongOperation(this, "读取符合条件的记录"))
                 {
-                    DataSet data = new DataSet();
                     // Clear then AcceptChanges keeps the WASTAMM table bound to the grid while
                     // emptying it before the new merge.
                     setUI.Clear();
@@ -148,11 +147,10 @@ namespace WPFExcelReport
                     dwUI["FROMDNDATE"] = fromdndate;
                     dwUI["ENDDNDATE"] = enddndate;
 
-                    data = m_Data.BuildCYBENOData(dwUI);
-                    setUI.Merge(data);
+                    setUI.Merge(m_Data.BuildCYBENOData(dwUI));
                     // Binds to the merged copy in setUI. The Excel export reads this same DataSet,
                     // so it exports what was last queried.
-                    MasterDg.DataContext = (DataTable)setUI.Tables["WASTAMM"];
+                    MasterDg.DataContext = setUI.Tables["WASTAMM"];
     
                 }
             }
