@@ -39,9 +39,9 @@ namespace WPFExcelReport
         /// <summary>
         /// Adds a sheet named for the report and sets FileName to fileName in the working folder.
         /// </summary>
-        public void CreateNewSheet(string fileName, string standard, string shareno, string abptype, string remark)
+        public void CreateNewSheet(string fileName, string standard, string sheetName, string abptype, string remark)
         {
-            workbook.CreateSheet(shareno);
+            workbook.CreateSheet(sheetName);
             FileName = Path.Combine(Path.GetTempPath(), fileName);
         }
 
